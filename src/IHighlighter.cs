@@ -1,0 +1,10 @@
+using UnityEngine;
+using cakeslice;
+
+/// <summary>
+/// Base class with an empty default, so objects without a highlighter effect ignore the call.
+/// </summary>
+public class IHighlighter : MonoBehaviour
+{
+    public virtual void SetPlayerNearObject(bool playerNear) { }
+}
