@@ -46,9 +46,9 @@ public class BuddyStone : MonoBehaviour, IPlayerDetector
             int shift = 0;
             if (buddyMode.Equals(BuddyMode.PerfectFifth))
             {
-                // Note values run 1 to 8 (C to C2), so adding 5 goes up a fifth; past 8 it wraps
-                // down by 4 instead, e.g. G (5) gives 10, so D (1)... wraps to 1.
-                shift = (int) note + 5;
+                // Note values run 1 to 8 (C to C2), so adding 4 goes up a fifth; past 8 it goes a
+                // fifth down instead, e.g. G (5) gives 9, so C (1).
+                shift = (int) note + 4;
                 if (shift > 8)
                 {
                     shift = (int) note - 4;

@@ -13,7 +13,9 @@ public class NoteEvent : UnityEvent<NoteEvent.Note> {
         G,
         A,
         H,
-        C2
+        C2,
+        // A rest in a stone's melody: it sounds nothing, but its event is still raised.
+        Rest
     }
 
     public enum Beat {

@@ -74,8 +74,8 @@ public class TwoWayMismatchAnalyzer
         // get ideal spectrum with frequencies
         List<double> fIdealSpectrum = noteSpectrum.getSpectrum();
 
-        // how many peaks should be expected
-        int nPredictedPeaks = findNearestPeak(peaks.getHighestFrequency(), fIdealSpectrum, fIdealSpectrum.Count);
+        // how many peaks should be expected: those up to the one nearest the highest measured peak
+        int nPredictedPeaks = findNearestPeak(peaks.getHighestFrequency(), fIdealSpectrum, fIdealSpectrum.Count) + 1;
 
         // how many peaks were found
         int nPeaks = peaks.getNumberOfPeaks();
@@ -83,7 +83,7 @@ public class TwoWayMismatchAnalyzer
         double predictedToMeasuredError = getPredictedToMeasuredError(fIdealSpectrum, peaks, nPredictedPeaks);
         double measuredToPredictedError = getMeasuredToPredictedError(fIdealSpectrum, peaks);
 
-        // With zero peaks, or a nearest index of 0, this divides by zero.
+        // With zero peaks this divides by zero.
         return predictedToMeasuredError / nPredictedPeaks + P_TO_M_WEIGTH * (measuredToPredictedError / nPeaks);
     }
 

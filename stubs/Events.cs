@@ -1,0 +1,55 @@
+// Stand-in for UnityEngine.Events: UnityEvent<T0>, UnityEvent<T0,T1> and their UnityActions.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public class UnityEvent<T0>
+    {
+        private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            listeners.Remove(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> listener in listeners.ToArray())
+            {
+                listener(arg0);
+            }
+        }
+    }
+
+    public class UnityEvent<T0, T1>
+    {
+        private readonly List<UnityAction<T0, T1>> listeners = new List<UnityAction<T0, T1>>();
+
+        public void AddListener(UnityAction<T0, T1> call)
+        {
+            listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0, T1> call)
+        {
+            listeners.Remove(call);
+        }
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (UnityAction<T0, T1> listener in listeners.ToArray())
+            {
+                listener(arg0, arg1);
+            }
+        }
+    }
+}
