@@ -132,7 +132,7 @@ public class MusicHearingDoor : MonoBehaviour, IPlayerDetector
         yield return new WaitForSeconds(initialWaitTime);
         for (int i = 0; i < playedNotes.Length; i++)
         {
-            // Zero is treated as empty, and the display shows C as a blank.
+            // Zero is treated as empty, and the display shows it as a blank.
             playedNotes[i] = 0;
         }
         lastNoteIndex = 0;
@@ -145,8 +145,8 @@ public class MusicHearingDoor : MonoBehaviour, IPlayerDetector
         int i = 0;
         foreach (NoteEvent.Note n in playedNotes)
         {
-            // A played C cannot be told apart from an empty slot, so it shows no text.
-            if (n == NoteEvent.Note.C)
+            // An empty slot shows no text.
+            if (n == 0)
             {
                 texts[i].text = "";
             }
