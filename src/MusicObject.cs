@@ -204,7 +204,7 @@ public abstract class MusicObject : MonoBehaviour, IPlayerDetector
 
     void OnDestroy()
     {
-        EventManager.Instance().UnRegisterForNoteEvent(OnPlayerNoteEvent);
+        EventManager.Instance().RegisterForNoteEvent(OnPlayerNoteEvent);
     }
 
 

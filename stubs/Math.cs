@@ -122,19 +122,9 @@ namespace UnityEngine
             return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
-        public static Vector3 operator -(Vector3 a)
-        {
-            return new Vector3(-a.x, -a.y, -a.z);
-        }
-
         public static Vector3 operator *(Vector3 a, float d)
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static Vector3 operator *(float d, Vector3 a)
-        {
-            return a * d;
         }
 
         public static Vector3 operator /(Vector3 a, float d)
@@ -224,11 +214,6 @@ namespace UnityEngine
         public static float Abs(float f)
         {
             return Math.Abs(f);
-        }
-
-        public static int Abs(int value)
-        {
-            return Math.Abs(value);
         }
 
         public static float Sqrt(float f)
