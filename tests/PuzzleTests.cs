@@ -83,6 +83,7 @@ public class PuzzleTests : World
         sequence.connectionSegments = new[] { Make<ConnectionSegment>() };
         sequence.connectionSegments[0].connectionLines = new[] { Level.Line(Make("Segment"), 9, 1) };
         sequence.playableDirectorSequence = Make<PlayableDirector>();
+        sequence.solutionMusic = new AudioClip();
         Frames(1);
         return (sequence, platform, door);
     }
@@ -107,7 +108,7 @@ public class PuzzleTests : World
         Assert.True(platform.IsSolved());
         Assert.False(platform.blockingCollider.activeSelf);
         Assert.Equal(PlayState.Playing, sequence.playableDirectorSequence.state);
-        Assert.Same(sequence.solvedSound, sequence.GetComponent<AudioSource>().clip);
+        Assert.Same(sequence.solutionMusic, sequence.GetComponent<AudioSource>().clip);
     }
 
     [Fact]
