@@ -24,17 +24,11 @@ namespace UnityEngine
         private static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<string, MethodInfo> messageCache = new Dictionary<string, MethodInfo>();
 
-        /// <summary>
-        /// Every exception that a message or a coroutine threw, in order.
-        /// </summary>
-        public static readonly List<Exception> exceptions = new List<Exception>();
-
         public static void Reset()
         {
             objects.Clear();
             routines.Clear();
             pendingDestroys.Clear();
-            exceptions.Clear();
             Time.time = 0f;
             Time.deltaTime = 0f;
             Input.Reset();
@@ -155,7 +149,6 @@ namespace UnityEngine
 
         private static void Report(Exception e)
         {
-            exceptions.Add(e);
             Console.Error.WriteLine(e);
         }
 

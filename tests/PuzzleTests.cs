@@ -84,6 +84,9 @@ public class PuzzleTests : World
         sequence.connectionSegments[0].connectionLines = new[] { Level.Line(Make("Segment"), 9, 1) };
         sequence.playableDirectorSequence = Make<PlayableDirector>();
         sequence.solutionMusic = new AudioClip();
+        sequence.hint = Make("Hint").AddComponent<StoneHint>();
+        sequence.hint.gameObject.AddComponent<Animator>();
+        sequence.hint.animationName = "HintMelody";
         Frames(1);
         return (sequence, platform, door);
     }
@@ -102,6 +105,8 @@ public class PuzzleTests : World
         Run(1.5f);
         Assert.Equal(new[] { 72, 76 }, NotesOn(midi));
         Assert.True(sequence.connectionSegments[0].connectionLines[0].IsActive());
+        Animator hint = sequence.hint.GetComponent<Animator>();
+        Assert.Equal(("HintMelody", 100f / 60f), (hint.state, hint.speed));
         Run(6.5f);
         Assert.Equal(3f, platform.transform.position.y, 3);
         Assert.Equal(-4f, door.transform.position.y, 3);
