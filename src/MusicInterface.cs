@@ -221,7 +221,7 @@ public class MusicInterface : MonoBehaviour
             // Four quadrants per stick: left stick gives notes 1 to 4, right stick 5 to 8.
             var panel = getMappedDirectionQuarter(degree);
             var panelR = getMappedDirectionQuarter(degreeR);
-            if (playableNotes[panel] || playableNotes[panelR])
+            if (playableNotes[amplitude > MIN_AXIS_DISTANCE ? panel : panelR + 4])
             {
                 Debug.Log($"{degree}panel number L:{panel}");
                 Debug.Log($"{degreeR}panel number R:{panelR}");

@@ -74,7 +74,20 @@ public class MusicTests : World
     [Fact]
     public void TwoStickModePlaysLowNotesLeftHighNotesRightOncePerPush()
     {
-        Flute(MusicInterface.ControllerMode.TwoStick);
+        Flute(MusicInterface.ControllerMode.TwoStick, 3);
+        // C, D, E, then F on the left stick and H on the right, both locked.
+        foreach (var (axis, value) in new[] { ("Vertical", 1f), ("Horizontal", 1f), ("Vertical", -1f), ("Horizontal", -1f), ("Vertical Right", -1f) })
+        {
+            Input.SetAxis(axis, value);
+            Frames(1);
+            Input.SetAxis(axis, 0f);
+            Frames(1);
+        }
+        for (int i = 0; i < 5; i++)
+        {
+            musicInterface.UnlockNewNote();
+        }
+
         Input.SetAxis("Horizontal", 1f);
         Frames(3);
         Input.SetAxis("Horizontal", 0f);
@@ -84,8 +97,8 @@ public class MusicTests : World
         Frames(1);
         Input.SetAxis("Vertical Right", -1f);
         Frames(1);
-        Assert.Equal(new[] { Note.D, Note.C2, Note.H }, heard);
-        Assert.Equal(new[] { 74, 84, 83 }, NotesOn(midi));
+        Assert.Equal(new[] { Note.C, Note.D, Note.E, Note.D, Note.C2, Note.H }, heard);
+        Assert.Equal(new[] { 72, 74, 76, 74, 84, 83 }, NotesOn(midi));
     }
 
     [Fact]
