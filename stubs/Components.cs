@@ -11,14 +11,15 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         /// <summary>
-        /// The first active camera tagged "MainCamera".
+        /// The first camera tagged "MainCamera" among the enabled ones, in the order they were enabled.
         /// </summary>
         public static Camera main
         {
             get
             {
                 return Engine.SceneObjects().Where(go => go.activeInHierarchy && go.tag == "MainCamera")
-                    .Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+                    .Select(go => go.GetComponent<Camera>()).Where(c => c != null && c.enabled)
+                    .OrderBy(c => c.enabledOrder).FirstOrDefault();
             }
         }
 

@@ -169,6 +169,10 @@ namespace UnityEngine
         {
             foreach (Component c in go.components.ToList())
             {
+                if (active)
+                {
+                    (c as Behaviour)?.MarkEnabled();
+                }
                 if (c is MonoBehaviour mb)
                 {
                     if (active)

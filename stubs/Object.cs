@@ -123,7 +123,15 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
+        private static int enables;
         private bool enabledState = true;
+        // When it was last enabled: Camera.main takes the cameras in this order.
+        [NonSerialized] internal int enabledOrder;
+
+        internal void MarkEnabled()
+        {
+            enabledOrder = ++enables;
+        }
 
         public bool enabled
         {
@@ -135,6 +143,10 @@ namespace UnityEngine
                     return;
                 }
                 enabledState = value;
+                if (value)
+                {
+                    MarkEnabled();
+                }
                 if (this is MonoBehaviour mb && owner.IsInScene() && owner.activeInHierarchy)
                 {
                     Engine.Send(mb, value ? "OnEnable" : "OnDisable");
@@ -218,6 +230,7 @@ namespace UnityEngine
                 return rt;
             }
             components.Add(c);
+            (c as Behaviour)?.MarkEnabled();
             if (IsInScene() && activeInHierarchy && c is MonoBehaviour mb)
             {
                 Engine.Awaken(mb);

@@ -96,6 +96,16 @@ public class PlayerTests : World
         Assert.True(second.gameObject.activeSelf);
         Assert.False(first.gameObject.activeSelf);
         Assert.Same(second, Camera.main);
+
+        CameraChanger back = Make<CameraChanger>();
+        back.camera = first;
+        for (int i = 0; i < 2; i++)
+        {
+            // The second time its camera is already on, which changes nothing.
+            Send(back);
+            Assert.True(first.gameObject.activeSelf);
+            Assert.False(second.gameObject.activeSelf);
+        }
     }
 
     private static void AssertNear(Vector3 expected, Vector3 actual, float tolerance)
