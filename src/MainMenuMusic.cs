@@ -11,6 +11,12 @@ public class MainMenuMusic : MonoBehaviour
 
     void Awake()
     {
+        // A menu scene loaded again brings its own music; the one already kept plays on.
+        if (FindObjectsOfType<MainMenuMusic>().Length > 1)
+        {
+            Destroy(gameObject);
+            return;
+        }
         DontDestroyOnLoad(gameObject);
     }
 

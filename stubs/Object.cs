@@ -85,8 +85,13 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
+            return FindObjectsOfType<T>().FirstOrDefault();
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
             return Engine.SceneObjects().Where(go => go.activeInHierarchy)
-                .SelectMany(go => go.components).OfType<T>().FirstOrDefault(c => c != null);
+                .SelectMany(go => go.components).OfType<T>().Where(c => c != null).ToArray();
         }
     }
 

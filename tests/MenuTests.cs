@@ -1,3 +1,4 @@
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -20,17 +21,46 @@ public class MenuTests : World
         get { return SceneManager.GetActiveScene().name; }
     }
 
+    private static MainMenu MainMenuScene()
+    {
+        Level.Canvas();
+        MenuMusic().gameObject.AddComponent<MainMenuMusic>();
+        MainMenu menu = Make<MainMenu>("MainMenu");
+        menu.startButton = Make<Button>("Start");
+        return menu;
+    }
+
+    private static LevelSelect LevelSelectScene(string objectName)
+    {
+        Level.Canvas();
+        LevelSelect select = Make<LevelSelect>(objectName);
+        select.returnToMainMenuButton = Make<Button>("Return");
+        return select;
+    }
+
     [Fact]
     public void MainMenuStartsAGameWhileItsMusicFadesAndSelectsStart()
     {
-        Level.Canvas();
-        AudioSource music = MenuMusic();
-        music.gameObject.AddComponent<MainMenuMusic>();
-        MainMenu menu = Make<MainMenu>("MainMenu");
-        menu.startButton = Make<Button>("Start");
+        MainMenu menu = MainMenuScene();
+        AudioSource music = GameObject.Find("MainMenuMusic").GetComponent<AudioSource>();
         Frames(1);
         Assert.Equal(menu.startButton.gameObject, EventSystem.current.currentSelectedGameObject);
 
+        // To the level select and back: the music kept from the first visit stays the only one.
+        menu.LoadLevelSelect();
+        Assert.Equal("LevelSelect", Scene);
+        LevelSelectScene("Back").SelectLevel();
+        menu = MainMenuScene();
+        Frames(1);
+        Assert.Same(music.gameObject, Object.FindObjectsOfType<MainMenuMusic>().Single().gameObject);
+        menu.LoadLevelSelect();
+        LevelSelectScene("Level2").SelectLevel();
+        Run(1.1f);
+        Assert.Equal("Blocking_Level2", Scene);
+        Assert.Empty(Object.FindObjectsOfType<MainMenuMusic>());
+
+        menu = MainMenuScene();
+        music = GameObject.Find("MainMenuMusic").GetComponent<AudioSource>();
         menu.StartNewGame();
         Run(0.5f);
         Assert.Equal("Blocking_Level0", Scene);
@@ -38,9 +68,6 @@ public class MenuTests : World
         Assert.True(music != null && music.isPlaying && music.volume < 1f);
         Run(0.6f);
         Assert.True(music == null);
-
-        menu.LoadLevelSelect();
-        Assert.Equal("LevelSelect", Scene);
         menu.Quit();
         Assert.True(Application.quit);
     }
@@ -50,10 +77,8 @@ public class MenuTests : World
     [InlineData("Back", "MainMenu")]
     public void LevelSelectLoadsTheLevelNamedByItsObjectAfterTheFade(string objectName, string scene)
     {
-        Level.Canvas();
         AudioSource music = MenuMusic();
-        LevelSelect select = Make<LevelSelect>(objectName);
-        select.returnToMainMenuButton = Make<Button>("Return");
+        LevelSelect select = LevelSelectScene(objectName);
         Frames(1);
         Assert.Equal(select.returnToMainMenuButton.gameObject, EventSystem.current.currentSelectedGameObject);
 
