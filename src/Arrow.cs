@@ -15,7 +15,7 @@ public class Arrow : MonoBehaviour
 
     /// <summary>
     /// Stacks length shaft sprites upward, 0.2 units apart, then places the head. When facing down,
-    /// the head is moved length*0.2 below the origin; length 5 puts it 1.0 below.
+    /// the head goes one sprite below the origin, right under the shaft.
     /// </summary>
     private void CreateArrow(int length, bool facingUpwards)
     {
@@ -41,7 +41,7 @@ public class Arrow : MonoBehaviour
         }
         else
         {
-            arrowPartEnd.transform.Translate(0f, -length * spriteHeight, 0f);
+            arrowPartEnd.transform.Translate(0f, -spriteHeight, 0f);
         }
 
     }

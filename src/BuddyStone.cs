@@ -25,6 +25,11 @@ public class BuddyStone : MonoBehaviour, IPlayerDetector
         EventManager.Instance().RegisterForNoteEvent(NotePlayed);
     }
 
+    private void OnDestroy()
+    {
+        EventManager.Instance().UnRegisterForNoteEvent(NotePlayed);
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -19,6 +19,11 @@ public class InteractiveTutorialLight : MonoBehaviour, IPlayerDetector
         EventManager.Instance().RegisterForNoteEvent(OnNoteEvent);
     }
 
+    private void OnDestroy()
+    {
+        EventManager.Instance().UnRegisterForNoteEvent(OnNoteEvent);
+    }
+
     /// <summary>
     /// Notes count only while the player is reported near the stone through SetPlayerNearObject.
     /// </summary>

@@ -23,6 +23,12 @@ public class InteractiveTutorialLightLevel2 : MonoBehaviour, IPlayerDetector
         EventManager.Instance().RegisterForStoneNoteEvent(OnStoneNoteEvent);
         stageCounter = 0;   
     }
+
+    private void OnDestroy()
+    {
+        EventManager.Instance().UnRegisterForNoteEvent(OnNoteEvent);
+        EventManager.Instance().UnregisterForStoneNoteEvent(OnStoneNoteEvent);
+    }
      
 
     public void OnStoneNoteEvent(string id,NoteEvent.Note note){

@@ -41,6 +41,11 @@ public class MusicHearingDoor : MonoBehaviour, IPlayerDetector
         EventManager.Instance().RegisterForNoteEvent(OnNoteEvent);
         timeSinceLastNotePlayed = 0f;
     }
+
+    private void OnDestroy()
+    {
+        EventManager.Instance().UnRegisterForNoteEvent(OnNoteEvent);
+    }
     
     private void OnNoteEvent(NoteEvent.Note note)
     {

@@ -83,6 +83,7 @@ public abstract class MusicObject : MonoBehaviour, IPlayerDetector
 
     public void SetPlayerNearObject(bool isPlayerNear)
     {
+        isPlayerNearObject = isPlayerNear;
         if (playerInteractionComponent != null)
         {
             playerInteractionComponent.SetPlayerNearObject(isPlayerNear);
@@ -204,7 +205,7 @@ public abstract class MusicObject : MonoBehaviour, IPlayerDetector
 
     void OnDestroy()
     {
-        EventManager.Instance().RegisterForNoteEvent(OnPlayerNoteEvent);
+        EventManager.Instance().UnRegisterForNoteEvent(OnPlayerNoteEvent);
     }
 
 

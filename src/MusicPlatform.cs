@@ -81,8 +81,8 @@ public class MusicPlatform : MusicObject
         if (currentPosition + interval <= topRange && currentPosition + interval >= bottomRange)
         {
             currentPosition += interval;
-            // Each interval step moves the platform 1.5 units; interval 2 means 3 units up.
-            targetPosition.Set(transform.position.x, transform.position.y + (STEP_SIZE * interval), transform.position.z);
+            // Each interval step moves the target 1.5 units; interval 2 means 3 units up.
+            targetPosition.Set(transform.position.x, targetPosition.y + (STEP_SIZE * interval), transform.position.z);
             audioSource.Play();
             audioSource.loop = true;
         }
@@ -104,7 +104,7 @@ public class MusicPlatform : MusicObject
                 }
 
                 outOfRangeMovement = true;
-                targetPosition.Set(transform.position.x, transform.position.y + (STEP_SIZE * dif), transform.position.z);
+                targetPosition.Set(transform.position.x, targetPosition.y + (STEP_SIZE * dif), transform.position.z);
                 audioSource.Play();
                 audioSource.loop = true;
             }

@@ -139,14 +139,19 @@ public class MusicRotator : MusicObject
             Vector3 playerVector = playerPos - targetPos;
 
             // Carries a player standing on it around the pivot by the same per-frame angle as the
-            // turn.
+            // turn, clamped the same way on the last frame.
+            float step = MOVE_SPEED * Time.deltaTime;
+            if (step > Mathf.Abs(currentRotation - targetRotation.y))
+            {
+                step = Mathf.Abs(currentRotation - targetRotation.y);
+            }
             if (currentRotation - targetRotation.y < 0.0f)
             {
-                playerVector = Quaternion.Euler(0.0f, MOVE_SPEED * Time.deltaTime, 0.0f) * playerVector;
+                playerVector = Quaternion.Euler(0.0f, step, 0.0f) * playerVector;
             }
             else
             {
-                playerVector = Quaternion.Euler(0.0f, -(MOVE_SPEED * Time.deltaTime), 0.0f) * playerVector;
+                playerVector = Quaternion.Euler(0.0f, -step, 0.0f) * playerVector;
             }
 
             Vector3 result = playerVector + targetPos - player.transform.position;

@@ -193,10 +193,9 @@ public class StartSequencePlatform : MonoBehaviour
         if (musikInterface != null)
             musikInterface.SetActive(true);
 
-        // Input is unlocked before the result sounds, and sequenceRunning is cleared so Update can
-        // start another run.
+        // Input is unlocked before the result sounds; sequenceRunning stays set until the result
+        // is handled, so Update cannot start another run over it.
         lockStones(false);
-        sequenceRunning = false;
 
         if (isSolved)
         {
@@ -222,6 +221,9 @@ public class StartSequencePlatform : MonoBehaviour
 
             EventManager.Instance().TriggerStoneNoteEvent(RESET_STRING + platformID, 0);
         }
+
+        sequenceRunning = false;
+        startSequenceUI.SetActive(playerIsNear);
     }
 
     private void TriggerLevelSolved()

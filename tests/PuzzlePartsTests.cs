@@ -40,6 +40,13 @@ public class PuzzlePartsTests : World
         Run(2.1f);
         Assert.Equal(1.5f, platform.transform.position.y, 3);
         Assert.True(platform.blockingCollider.activeSelf);
+
+        // A second interval while it still moves adds to the first one's target.
+        Interval(platform, Note.E, Note.D);
+        Run(0.5f);
+        Interval(platform, Note.E, Note.D);
+        Run(2.1f);
+        Assert.Equal(-1.5f, platform.transform.position.y, 3);
     }
 
     [Fact]
@@ -109,7 +116,7 @@ public class PuzzlePartsTests : World
             rotator.gameObject.SendMessage("OnTriggerStay", player);
         }
         Assert.Equal(90f, Yaw(rotator.transform), 2);
-        // The last moving frame carries the player one step back, as the turn has reached its target.
+        // Stay comes after the frame's turn here, so the player trails it by the last step.
         Assert.True(Vector3.Distance(new Vector3(0f, 0f, -1f), player.transform.position) < 0.07f);
 
         rotator.reset();
@@ -333,6 +340,9 @@ public class PuzzlePartsTests : World
         Frames(1);
         Assert.True(light2 == null);
         Assert.False(light2.tutorialText[2].activeSelf);
+        light2.tutorialText[2].SetActive(true);
+        Events.TriggerStoneNoteEvent("1_2", Note.E);
+        Assert.True(light2.tutorialText[2].activeSelf);
     }
 
     [Fact]
@@ -364,7 +374,7 @@ public class PuzzlePartsTests : World
             Assert.Equal(2f + 0.2f * i, parts[i].position.y, 4);
             Assert.Same(arrow.arrowStart, parts[i].GetComponent<SpriteRenderer>().sprite);
         }
-        Assert.Equal(1f, parts[5].position.y, 4);
+        Assert.Equal(1.8f, parts[5].position.y, 4);
         Assert.Same(arrow.arrowEnd, parts[5].GetComponent<SpriteRenderer>().sprite);
     }
 }

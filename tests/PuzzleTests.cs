@@ -107,7 +107,11 @@ public class PuzzleTests : World
         Assert.True(sequence.connectionSegments[0].connectionLines[0].IsActive());
         Animator hint = sequence.hint.GetComponent<Animator>();
         Assert.Equal(("HintMelody", 100f / 60f), (hint.state, hint.speed));
-        Run(6.5f);
+        // A press while the result is awaited starts no second run.
+        Run(1f);
+        Press(KeyCode.LeftControl);
+        Run(5.5f);
+        Assert.Equal(new[] { 72, 76 }, NotesOn(midi));
         Assert.Equal(3f, platform.transform.position.y, 3);
         Assert.Equal(-4f, door.transform.position.y, 3);
         Assert.True(platform.IsSolved());
