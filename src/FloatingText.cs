@@ -14,10 +14,11 @@ public class FloatingText : MonoBehaviour
     {
 
         messageText = animator.GetComponent<Text>();
+        // A new instance's animator has not run yet; updating it by no time puts it in its clip.
+        animator.Update(0f);
         AnimatorClipInfo[] clipInfo = animator.GetCurrentAnimatorClipInfo(0);
         Debug.Log(clipInfo.Length);
-        // The object removes itself after the length of the first clip on layer 0, so the animator
-        // must already be in a clip when it is enabled.
+        // The object removes itself after the length of the first clip on layer 0.
         Destroy(gameObject, clipInfo[0].clip.length);
     }
 

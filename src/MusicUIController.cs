@@ -28,6 +28,11 @@ public class MusicUIController : MonoBehaviour
         EventManager.Instance().RegisterForNoteEvent(OnNoteEvent);
     }
 
+    private void OnDestroy()
+    {
+        EventManager.Instance().UnRegisterForNoteEvent(OnNoteEvent);
+    }
+
     private void OnNoteEvent(NoteEvent.Note playedNote)
     {
         index = 0;

@@ -18,6 +18,11 @@ public class MusicUISmall : MonoBehaviour
         EventManager.Instance().RegisterForNoteEvent(OnNoteEvent);
     }
 
+    private void OnDestroy()
+    {
+        EventManager.Instance().UnRegisterForNoteEvent(OnNoteEvent);
+    }
+
     private void OnNoteEvent(NoteEvent.Note playedNote)
     {
         musicUISmall.sprite = controllerSprites[(int)playedNote];

@@ -71,8 +71,8 @@ public class STFT {
         }
         // count down from the end
         counter = fLength - 1;
-        // The middle sample aLength/2 is written again here, at the last index of the buffer.
-        for (int i = aLength / 2; i >= 0; i--)
+        // The first half ends at the last index of the buffer.
+        for (int i = aLength / 2 - 1; i >= 0; i--)
         {
             if (useWindow)
             {

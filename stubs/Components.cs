@@ -143,7 +143,8 @@ namespace UnityEngine
 
     /// <summary>
     /// The host gives the clips (the states are named after them); the animator keeps its state,
-    /// its parameters and the triggers set, in order.
+    /// its parameters and the triggers set, in order. It has no current clip until it is first
+    /// updated, by a frame or by Update.
     /// </summary>
     public class Animator : Behaviour
     {
@@ -151,6 +152,7 @@ namespace UnityEngine
         public float speed = 1f;
 
         [NonSerialized] public string state;
+        [NonSerialized] private bool evaluated;
         [NonSerialized] public readonly List<string> triggers = new List<string>();
         [NonSerialized] private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
@@ -189,10 +191,15 @@ namespace UnityEngine
             return parameters.TryGetValue(parameterName, out object value) ? (float)value : 0f;
         }
 
+        public void Update(float deltaTime)
+        {
+            evaluated = true;
+        }
+
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             AnimationClip clip = clips.FirstOrDefault(c => c.name == state) ?? clips.FirstOrDefault();
-            return clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = clip } };
+            return clip == null || !evaluated ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = clip } };
         }
     }
 

@@ -39,8 +39,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Runs one frame: Start, FixedUpdate, Update, the coroutines, LateUpdate, then the
-        /// destroys that are due.
+        /// Runs one frame: Start, FixedUpdate, Update, the coroutines, the animators, LateUpdate,
+        /// then the destroys that are due.
         /// </summary>
         public static void Frame(float deltaTime)
         {
@@ -68,6 +68,10 @@ namespace UnityEngine
                     continue;
                 }
                 Step(r);
+            }
+            foreach (Animator animator in SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<Animator>()).Where(a => a.enabled))
+            {
+                animator.Update(deltaTime);
             }
             SendToStarted("LateUpdate");
 

@@ -188,6 +188,13 @@ public class MusicTests : World
         Run(0.04f);
         Assert.Same(sprites[0], small.musicUISmall.sprite);
         Assert.Same(sprites[3], big.musicUISprite.sprite);
+
+        Object.Destroy(big.gameObject);
+        Object.Destroy(small.gameObject);
+        Frames(1);
+        Events.TriggerNoteEvent(Note.G);
+        Assert.Same(sprites[3], big.musicUISprite.sprite);
+        Assert.Same(sprites[0], small.musicUISmall.sprite);
     }
 
     [Fact]
