@@ -20,9 +20,14 @@ public class BralaniaController : MonoBehaviour
 
     private void OnNoteEvent(NoteEvent.Note note)
     {
-        // Each note starts a new coroutine, so an earlier one can reset the flag while a later
-        // note is still playing.
+        // Each note holds the flag for 1 s; a newer note stops the earlier reset.
+        StopAllCoroutines();
         StartCoroutine(setPlayingAndReset(1.0f));
+    }
+
+    void OnDestroy()
+    {
+        EventManager.Instance().UnRegisterForNoteEvent(OnNoteEvent);
     }
 
     IEnumerator setPlayingAndReset(float waitTime)
@@ -62,8 +67,8 @@ public class BralaniaController : MonoBehaviour
                 transform.rotation = Quaternion.Euler(0.0f, angle, 0.0f);
             }
 
-            // Apply gravity to our character
-            movement.y -= gravity * Time.deltaTime;
+            // Apply gravity to our character, without the horizontal step again
+            movement.Set(0f, -gravity * Time.deltaTime, 0f);
 
             // Applying movement
             character.Move(movement);

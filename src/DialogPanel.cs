@@ -82,7 +82,7 @@ public class DialogPanel : MonoBehaviour
     private void Update()
     {
         // Submit while typing reveals the full text; only a second press moves on.
-        if (Input.GetButtonDown("Submit") && !currentlyWritingDialogue)
+        if (Input.GetButtonDown("Submit") && !currentlyWritingDialogue && diaSeq != null)
         {
             TriggerNewDialogue();
             return;

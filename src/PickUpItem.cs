@@ -5,6 +5,7 @@ public class PickUpItem : MonoBehaviour
 {
     private AudioSource audioSource;
     public MeshRenderer meshRenderer;
+    private bool isPickedUp;
     // Start is called before the first frame update
     void Start()
     {
@@ -18,6 +19,12 @@ public class PickUpItem : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
+        // Taken once; it only waits for its sound before it goes.
+        if (isPickedUp)
+        {
+            return;
+        }
+        isPickedUp = true;
         // Throws if no object with this tag or component exists.
         var canvasUI = GameObject.FindGameObjectWithTag("CollectableManager").GetComponent<FadingScreen>();
         canvasUI.AddCollectable();

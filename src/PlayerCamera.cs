@@ -67,6 +67,8 @@ public class PlayerCamera : MonoBehaviour
 
     public void MoveToPosition(Vector3 position)
     {
+        // A pending return to the player would end this new sequence.
+        StopAllCoroutines();
         fixedCamera = true;
         // The follow offset is added to the target spot, so the camera views that spot the way it
         // views the player.

@@ -17,9 +17,14 @@ public class PlayerController : MonoBehaviour
 
     private void OnNoteEvent(NoteEvent.Note note)
     {
-        // Each note holds the flute animation for 1 s. Overlapping notes start separate
-        // coroutines, and the first to finish clears the flag.
+        // Each note holds the flute animation for 1 s; a newer note stops the earlier reset.
+        StopAllCoroutines();
         StartCoroutine(setPlayingAndReset(1.0f));
+    }
+
+    private void OnDestroy()
+    {
+        EventManager.Instance().UnRegisterForNoteEvent(OnNoteEvent);
     }
 
     System.Collections.IEnumerator setPlayingAndReset(float waitTime)
@@ -52,9 +57,8 @@ public class PlayerController : MonoBehaviour
         movement = movement.normalized * speed * Time.deltaTime;
         character.Move(movement);
 
-        // Gravity is added to the vector that was already moved, so the second Move repeats the
-        // horizontal step together with the fall.
-        movement.y -= gravity * Time.deltaTime;
+        // The second Move is the fall alone, so the horizontal step is taken once.
+        movement.Set(0, -gravity * Time.deltaTime, 0);
         character.Move(movement);
 
         characterAnimator.SetFloat("Velocity_X", horizontal);

@@ -30,6 +30,7 @@ public class PlayerDisplay : MonoBehaviour
     /// </summary>
     public void PlayNote(NoteEvent.Note note)
     {
+        StopAllCoroutines();
         StartCoroutine(SetPlayingSprite());
     }
 
@@ -37,6 +38,11 @@ public class PlayerDisplay : MonoBehaviour
     void Start()
     {
         EventManager.Instance().RegisterForNoteEvent(PlayNote);
+    }
+
+    void OnDestroy()
+    {
+        EventManager.Instance().UnRegisterForNoteEvent(PlayNote);
     }
 
     public void SetWalking(bool isWalking, bool toTheLeft, bool toTop)
@@ -53,8 +59,7 @@ public class PlayerDisplay : MonoBehaviour
     {
         isPlaying = true;
         character.sprite = playing;
-        // After 0.7 s the sprite is set back to standing even if a newer note started another
-        // coroutine.
+        // After 0.7 s the sprite is set back to standing; a newer note stops this and starts again.
         yield return new WaitForSeconds(0.7f);
         character.sprite = standing;
         isPlaying = false;

@@ -211,6 +211,11 @@ namespace UnityEngine
             return r.handle;
         }
 
+        internal static void StopCoroutines(MonoBehaviour owner)
+        {
+            routines.RemoveAll(r => r.owner == owner);
+        }
+
         private static bool IsWaiting(Routine r)
         {
             if (!r.owner.IsAlive() || !r.owner.gameObject.activeInHierarchy)

@@ -181,6 +181,7 @@ public class MenuTests : World
 
         Send(pickUp);
         Frames(1);
+        Send(pickUp);
         Assert.True(pickUp.meshRenderer == null && sound.isPlaying && item != null);
         Run(3f);
         Assert.True(item == null);
@@ -215,6 +216,13 @@ public class MenuTests : World
         director.Play();
         Frames(1);
         Assert.False(image.enabled);
+        // Submit with no dialogue started does nothing, and throws nothing.
+        var errors = new System.IO.StringWriter();
+        System.IO.TextWriter stderr = System.Console.Error;
+        System.Console.SetError(errors);
+        PressButton("Submit");
+        System.Console.SetError(stderr);
+        Assert.Equal("", errors.ToString());
 
         Send(trigger);
         Frames(4);

@@ -15,20 +15,25 @@ public class PlayerTests : World
 
         Input.SetAxis("Horizontal", 1f);
         Frames(1);
-        // One step of speed x 0.02 s, turned -45 degrees, moved twice; gravity pulls in every frame.
+        // One step of speed x 0.02 s, turned -45 degrees; gravity pulls in every frame.
         Vector3 position = player.transform.position;
-        Assert.Equal(0.1414f, position.x, 3);
-        Assert.Equal(0.1414f, position.z, 3);
+        Assert.Equal(0.0707f, position.x, 3);
+        Assert.Equal(0.0707f, position.z, 3);
         Assert.Equal(-0.8f, position.y, 3);
         Assert.Equal(1f, player.characterAnimator.GetFloat("Velocity_X"));
         Assert.Equal(0f, player.characterAnimator.GetFloat("Velocity_Y"));
-        Assert.Equal(0.0566f, bralania.transform.position.x, 3);
+        Assert.Equal(0.0283f, bralania.transform.position.x, 3);
         Assert.Equal(45f, bralania.transform.rotation.eulerAngles.y, 3);
 
         Events.TriggerNoteEvent(NoteEvent.Note.C);
         Assert.True(player.characterAnimator.GetBool("PlayFlute") && bralania.characterAnimator.GetBool("PlayFlute"));
         Run(1.02f);
         Assert.False(player.characterAnimator.GetBool("PlayFlute") || bralania.characterAnimator.GetBool("PlayFlute"));
+
+        Object.Destroy(go);
+        Frames(1);
+        Events.TriggerNoteEvent(NoteEvent.Note.D);
+        Assert.False(bralania.characterAnimator.GetBool("PlayFlute"));
     }
 
     [Fact]
