@@ -185,7 +185,7 @@ namespace UnityEngine
                     }
                     else
                     {
-                        routines.RemoveAll(r => r.owner == mb);
+                        StopCoroutines(mb);
                         if (mb.enabled)
                         {
                             Send(mb, "OnDisable");
@@ -327,7 +327,7 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour mb && mb.awakened && c.gameObject.IsInScene())
             {
-                routines.RemoveAll(r => r.owner == mb);
+                StopCoroutines(mb);
                 if (mb.enabled && mb.gameObject.activeInHierarchy)
                 {
                     Send(mb, "OnDisable");
