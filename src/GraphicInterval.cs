@@ -63,7 +63,7 @@ public class GraphicInterval : MonoBehaviour
     private void createCircleArrow(int start, int end)
     {
 
-        Image image = arrowStick.GetComponent<UnityEngine.UI.Image>();
+        Image image = arrowStick.GetComponent<Image>();
 
         // Check if we need to turn the fill image arround
         if (end - start < 0)
@@ -81,7 +81,7 @@ public class GraphicInterval : MonoBehaviour
         }
 
         // Each step fills one eighth of the circle; start 1 to end 4 gives 3/8 = 0.375.
-        image.fillAmount = (float)((1f / 8f) * Mathf.Abs(end - start));
+        image.fillAmount = (1f / 8f) * Mathf.Abs(end - start);
         // The head points at the end slot at 45° per step; slot 2 gives -90°.
         arrowHead.transform.Rotate(0, 0, -(end * 45f));
     }

@@ -51,7 +51,7 @@ public class LevelSelect : MonoBehaviour
         }
     }
 
-    System.Collections.IEnumerator WaitAndLoadLevel(string levelName)
+    IEnumerator WaitAndLoadLevel(string levelName)
     {
         // Needs an object named "MainMenuMusic" with an AudioSource; the 1 s wait lets its 1 s
         // fade finish before it is destroyed and the level loads.

@@ -128,7 +128,7 @@ public class NotePlayer : MonoBehaviour
         midiEvent = new MPTKEvent()
         {
             Command = MPTKCommand.NoteOn,
-            Value = 59 + shiftedOctave + (int)GetSemiTone(note),
+            Value = 59 + shiftedOctave + GetSemiTone(note),
             Channel = 0,
             Duration = (long) duration,
             Velocity = velocity
@@ -154,7 +154,7 @@ public class NotePlayer : MonoBehaviour
         midiEvent = new MPTKEvent()
         {
             Command = MPTKCommand.NoteOn,
-            Value = 71 + (int)GetSemiTone(note),
+            Value = 71 + GetSemiTone(note),
             Channel = 0,
             Duration = (long) duration,
             Velocity = 100
@@ -180,7 +180,7 @@ public class NotePlayer : MonoBehaviour
         notePlaying = new MPTKEvent()
         {
             Command = MPTKCommand.NoteOn,
-            Value = 71 + (int) GetSemiTone(note),
+            Value = 71 + GetSemiTone(note),
             Channel = 0,
             Duration = sustain,
             Velocity = 100
