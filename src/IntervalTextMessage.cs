@@ -27,7 +27,6 @@ public class IntervalTextMessage : MonoBehaviour
     public void FadeOut() {
         animator.Play("FadeAnimation");
 
-        AnimatorClipInfo[] clipInfo = animator.GetCurrentAnimatorClipInfo(0);
         // Destroys after a fixed 2 s, whatever the fade clip's length.
         Destroy(gameObject, 2);
     }

@@ -226,8 +226,7 @@ public abstract class MusicObject : MonoBehaviour, IPlayerDetector
     /// </summary>
     protected void TriggerOutOfRangeEvent()
     {
-        IEnumerator coroutine = DoReset();
-        StartCoroutine(coroutine);
+        StartCoroutine(DoReset());
     }
 
     public void SetAllowOutOfRangeMovement(bool outOfRangeMovement)

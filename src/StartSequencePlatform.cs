@@ -114,8 +114,7 @@ public class StartSequencePlatform : MonoBehaviour
 
     private void TriggerMusicStones()
     {
-        IEnumerator coroutine = PlayStoneNotes(60f / beatsPerMinute);
-        StartCoroutine(coroutine);
+        StartCoroutine(PlayStoneNotes(60f / beatsPerMinute));
 
         if (hint != null)
         {

@@ -45,7 +45,6 @@ public class ThreaderTest : MonoBehaviour
         new Thread(t1).Start();
         ThreadStart t2 = new ThreadStart((new ThreadTestClass("thread zwei")).ThreadMethod);
         new Thread(t2).Start();
-        AudioSource audioSource = GetComponent<AudioSource>();
         devices = Microphone.devices;
         print(devices[0]);
         freqAnalyzer = new FrequencyAnalyzer(22050, 44100);
