@@ -334,8 +334,8 @@ public class MusicInterface : MonoBehaviour
         {
             if (Input.GetKeyDown(key) && playableNotes[i])
             {
-                // Alpha1 to Alpha8 have key codes 49 to 56, so subtracting 48 gives notes 1 to 8.
-                var note = (Note) ((int) key - 48);
+                // Alpha1 to Alpha8 follow Alpha0, so their distance from it gives notes 1 to 8.
+                var note = (Note) (key - KeyCode.Alpha0);
                 // currentlyPlayedNote is never assigned here, so this stays at its default and
                 // every key press plays.
                 if (currentlyPlayedNote == 0 || currentlyPlayedNote != note)
@@ -392,7 +392,7 @@ public class MusicInterface : MonoBehaviour
 
         // Atan only covers -90 to 90, so the branches below move the result into the right
         // quadrant, e.g. (-1, -1) gives 45, then 225.
-        degree = Mathf.Atan(y / x) * 180 / 3.1415927f;
+        degree = Mathf.Atan(y / x) * 180 / Mathf.PI;
 
         if (x < 0 && y < 0)
         {

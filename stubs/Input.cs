@@ -8,6 +8,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
+        Alpha0 = 48,
         Alpha1 = 49,
         Alpha2 = 50,
         Alpha3 = 51,

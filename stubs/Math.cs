@@ -211,6 +211,8 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float PI = (float)Math.PI;
+
         public static float Abs(float f)
         {
             return Math.Abs(f);
