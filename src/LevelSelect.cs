@@ -55,8 +55,8 @@ public class LevelSelect : MonoBehaviour
     {
         // Needs an object named "MainMenuMusic" with an AudioSource; the 1 s wait lets its 1 s
         // fade finish before it is destroyed and the level loads.
-        var musicObject = GameObject.Find("MainMenuMusic").GetComponent<AudioSource>();
-        StartCoroutine(AudioUtils.FadeOut(musicObject, 1));
+        var musicSource = GameObject.Find("MainMenuMusic").GetComponent<AudioSource>();
+        StartCoroutine(AudioUtils.FadeOut(musicSource, 1));
         yield return new WaitForSeconds(1);
         Destroy(GameObject.Find("MainMenuMusic"));
 

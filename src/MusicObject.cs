@@ -11,7 +11,7 @@ public abstract class MusicObject : MonoBehaviour, IPlayerDetector
     private bool isPlayerNearObject;
     protected float timePassed;
     protected bool isMoving;
-    protected AudioSource fo;
+    protected AudioSource objectAudioSource;
     protected bool isSolved;
     protected bool isReseting;
     protected bool outOfRangeMovement;
@@ -35,7 +35,7 @@ public abstract class MusicObject : MonoBehaviour, IPlayerDetector
     public void Start()
     {
         EventManager.Instance().RegisterForNoteEvent(OnPlayerNoteEvent);
-        fo = gameObject.GetComponent<AudioSource>();
+        objectAudioSource = gameObject.GetComponent<AudioSource>();
         material = renderer.material;
 
         stdColor = new Color(0.0f, 0.0f, 0.0f);
@@ -199,8 +199,8 @@ public abstract class MusicObject : MonoBehaviour, IPlayerDetector
     {
         yield return new WaitForSeconds(1.0f);
         FloatingTextController.Instance().CreateFloatingText(solutionNote.ToString(), new Vector3(transform.position.x, transform.position.y + 1.0f, transform.position.z));
-        fo.clip = GameObject.FindGameObjectsWithTag("NotePlayer")[0].GetComponent<NotePlayer>().MUSICSTONE_NOTE_LIST[solutionNote][0];
-        fo.Play();
+        objectAudioSource.clip = GameObject.FindGameObjectsWithTag("NotePlayer")[0].GetComponent<NotePlayer>().MUSICSTONE_NOTE_LIST[solutionNote][0];
+        objectAudioSource.Play();
     }
 
     void OnDestroy()

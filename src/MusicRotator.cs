@@ -64,8 +64,8 @@ public class MusicRotator : MusicObject
                 outOfRangeMovement = true;
             }
 
-            fo.Play();
-            fo.loop = true;
+            objectAudioSource.Play();
+            objectAudioSource.loop = true;
         }
     }
 
@@ -114,10 +114,10 @@ public class MusicRotator : MusicObject
             outOfRangeMovement = false;
             isMoving = false;
 
-            if (fo.isPlaying)
+            if (objectAudioSource.isPlaying)
             {
-                fo.Stop();
-                fo.loop = false;
+                objectAudioSource.Stop();
+                objectAudioSource.loop = false;
             }
         }
     }
@@ -167,13 +167,13 @@ public class MusicRotator : MusicObject
         }
         isReseting = true;
         targetRotation = startRotation;
-        fo.loop = true;
-        fo.Play();
+        objectAudioSource.loop = true;
+        objectAudioSource.Play();
 
         // The rotation sound loops for the whole return and stops once movement ends.
         yield return new WaitUntil(() => !isMoving);
         isReseting = false;
-        fo.Stop();
-        fo.loop = false;
+        objectAudioSource.Stop();
+        objectAudioSource.loop = false;
     }
 }

@@ -79,19 +79,19 @@ public class PeakDetector
     int m_averageBufferSize;
     float m_averageAmpRatio;
     float m_minAmpRatio;
-    int m_maxFrequency;
-    int m_minFrequency;
+    int m_maxFrequencyBin;
+    int m_minFrequencyBin;
     int m_sampleRate;
     float m_minAmplitude;
 
     // PUBLIC METHODS
-    public PeakDetector(float minAmpRatio, float averageAmpRatio, int averageBufferSize, int minFrequency, int maxFrequency, int sampleRate)
+    public PeakDetector(float minAmpRatio, float averageAmpRatio, int averageBufferSize, int minFrequencyBin, int maxFrequencyBin, int sampleRate)
     {
         m_averageBufferSize = averageBufferSize;
         m_minAmpRatio = minAmpRatio;
         m_averageAmpRatio = averageAmpRatio;
-        m_minFrequency = minFrequency;
-        m_maxFrequency = maxFrequency;
+        m_minFrequencyBin = minFrequencyBin;
+        m_maxFrequencyBin = maxFrequencyBin;
         m_sampleRate = sampleRate;
 
         List<double> peakFrequencies = new List<double>(100);
@@ -134,8 +134,8 @@ public class PeakDetector
     {
         // go through the whole buffer and store the highest value
         double maxValue = 0;
-        // The loop bounds are bin indices, not Hertz, and must lie inside the buffer.
-        for (int i = m_minFrequency; i < m_maxFrequency; i++)
+        // The loop bounds must lie inside the buffer.
+        for (int i = m_minFrequencyBin; i < m_maxFrequencyBin; i++)
         {
             if (frequencyBuffer[i] > maxValue)
             {
@@ -155,7 +155,7 @@ public class PeakDetector
 
         // Bins run in ascending order, so the frequencies are added sorted and the last peak is
         // the highest one.
-        for (int i = m_minFrequency; i < m_maxFrequency; i++)
+        for (int i = m_minFrequencyBin; i < m_maxFrequencyBin; i++)
         {
             // peak has to be higher than maximal amplitude times predefined multiplier
             if (frequencyBuffer[i] > threshold && checkForLocalMaxima(frequencyBuffer, i))
@@ -194,8 +194,8 @@ public class PeakDetector
 
         double average = 0;
 
-        // The window reaches averageBufferSize/2 bins below minFrequency and above maxFrequency,
-        // so those bins must exist.
+        // The window reaches averageBufferSize/2 bins below minFrequencyBin and above
+        // maxFrequencyBin, so those bins must exist.
         for (int i = minIndex; i < maxIndex; i++)
         {
             average += frequencyBuffer[i];
@@ -211,8 +211,8 @@ public class PeakDetector
     /// </summary>
     private bool checkForLocalMaxima(double[] frequencyBuffer, int index)
     {
-        // Reads index-1 and index+1, so minFrequency must be at least 1 and maxFrequency below the
-        // buffer length.
+        // Reads index-1 and index+1, so minFrequencyBin must be at least 1 and maxFrequencyBin
+        // below the buffer length.
         if (frequencyBuffer[index - 1] < frequencyBuffer[index] && frequencyBuffer[index] > frequencyBuffer[index + 1])
         {
             return true;
